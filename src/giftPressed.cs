@@ -1,0 +1,47 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Analytics;
+using System;
+
+public class giftPressed : MonoBehaviour
+{
+    private bool startFade;
+    private bool showTime;
+    public GameObject timeToGift;
+
+    void Start()
+    {
+        startFade = false;
+    }
+
+    void Update()
+    {
+        if (startFade)
+        {
+            gameObject.transform.Translate(0, 1 * Time.deltaTime * 40, 0);
+            Image rend = GetComponent<Image>();
+            // Alpha drops by 0.008 per frame rather than per second, so it reaches zero after
+            // about 125 frames.
+            rend.color = rend.color - new Color(0, 0, 0, 0.008f);
+        }
+        if (showTime)
+        {
+            DateTime now = DateTime.Now;
+            // At 13:45 this shows 11 and 15; on the hour the minutes show 60.
+            timeToGift.GetComponent<TimeToGift>().SetNumber(24 - now.Hour, 60 - now.Minute);
+        }
+    }
+
+    public void ShowTime(bool show)
+    {
+        showTime = show;
+        timeToGift.SetActive(show);
+    }
+
+    public void Press()
+    {
+        startFade = true;
+        showTime = true;
+        gameObject.GetComponent<Image>().enabled = true;
+    }
+}
