@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 
-public enum States { idle, generationWaiting, animatingEnd, started }
 public class Control : MonoBehaviour
 {
     public GameManager manager;
@@ -67,9 +66,8 @@ public class Control : MonoBehaviour
         float _delta = touchCur.x - touchStart.x;
         if (_delta < -1f) _delta = -1f;
         else if (_delta > 1f) _delta = 1f;
-        // With angleXScale 0.01 and maxAngle 35, a full one-unit drag gives 3500 degrees, which is
-        // not kept within maxAngle.
-        _delta = _delta / angleXScale * maxAngle;
+        // A full one-unit drag turns the arrow by maxAngle.
+        _delta = _delta * maxAngle;
         curArrow.SetRotate(new Vector3(0f, 0f, -_delta));
     }
 
@@ -138,7 +136,7 @@ public class Control : MonoBehaviour
                 
                 yield return new WaitForEndOfFrame();
             }
-            // This runs after the loop and may reset the angle again using the 3 and 325 degree
+            // This runs after the loop and may reset the angle again using the 35 and 325 degree
             // limits.
             ResetArrowRotation();
             curState = States.idle;
@@ -167,11 +165,10 @@ public class Control : MonoBehaviour
         {
             curArrow.transform.LookAt(curArrow.transform.position + Vector3.up);
             float _finalRotation = curArrow.transform.eulerAngles.z;
-            // Angles are clamped to 3 on the right and 325 on the left; only the left limit
-            // matches a 35 degree range.
+            // Angles are clamped to 35 on the right and 325 on the left.
             if(_finalRotation > 35f && _finalRotation < 180f)
             {
-                _finalRotation = 3f;
+                _finalRotation = 35f;
             }
             else if(_finalRotation < 325f && _finalRotation > 180f)
             {
@@ -271,7 +268,7 @@ public class Control : MonoBehaviour
             float _delta = touchEnd.x - touchStart.x;
             if (_delta < -1f) _delta = -1f;
             else if (_delta > 1f) _delta = 1f;
-            _delta = _delta / angleXScale * maxAngle;
+            _delta = _delta * maxAngle;
             curArrow.SetRotate(new Vector3(0f, 0f, -_delta));
             float _powerScale = Vector3.Magnitude(touchEnd - touchStart);
             // Power is normalised between minOffset and maxOffset, but LaunchArrow does not use

@@ -47,8 +47,7 @@ public class GameManager : MonoBehaviour
     int curPoint = 0;
 
     /// <summary>
-    /// Hits needed before the pattern changes. Once the circle starts, this field is reused as the
-    /// index of the socket being approached.
+    /// Hits needed before the pattern changes.
     /// </summary>
     public int pointToChange = 5;
 
@@ -345,7 +344,7 @@ public class GameManager : MonoBehaviour
                 {
                     PlayerPrefs.SetInt("practiceBest", curScore);
                     PlayerPrefs.Save();
-                    ReportScore(curScore,"LEADERBOARD_ID_PRACTICE");
+                    ReportScore(curScore,GPGSIds.leaderboard_the_best_practice_mode);
                 }
                 break;
             case GameMode.timeMode:
@@ -354,7 +353,7 @@ public class GameManager : MonoBehaviour
                 {
                     PlayerPrefs.SetInt("challengeBest", curScore);
                     PlayerPrefs.Save();
-                    ReportScore(curScore, "LEADERBOARD_ID_CHALLENGE");
+                    ReportScore(curScore, GPGSIds.leaderboard_the_best_time_challenge_mode);
                 }
                 break;
             case GameMode.memoryMode:
@@ -363,7 +362,7 @@ public class GameManager : MonoBehaviour
                 {
                     PlayerPrefs.SetInt("memoryBest", curScore);
                     PlayerPrefs.Save();
-                    ReportScore(curScore, "LEADERBOARD_ID_MEMORY");
+                    ReportScore(curScore, GPGSIds.leaderboard_the_best_memory_mode);
                 }
                 break;
             case GameMode.windMode:
@@ -372,7 +371,7 @@ public class GameManager : MonoBehaviour
                 {
                     PlayerPrefs.SetInt("windBest", curScore);
                     PlayerPrefs.Save();
-                    ReportScore(curScore, "LEADERBOARD_ID_WIND");
+                    ReportScore(curScore, GPGSIds.leaderboard_the_best_wind_mode);
                 }
                 break;
         }
@@ -598,9 +597,8 @@ public class GameManager : MonoBehaviour
                 case TargetMoving.cross:
                     curMoving = TargetMoving.circle;
                     lerpCoef = 0.0f;
-                    // From here on pointToChange is the circle socket index. It is 0 right after
-                    // entry, so each further hit advances the pattern immediately.
-                    pointToChange = 0;
+                    // The circle starts at socket index 0.
+                    curPointCircle = 0;
                     targetStartToCircle = currentTarget.position;
                     break;
                 case TargetMoving.circle:
@@ -821,6 +819,7 @@ public class GameManager : MonoBehaviour
                 break;
             case GameMode.timeMode:
                 currentTargetData.ShowBorder(true);
+                leftTime = maxTime;
                 break;
             case GameMode.memoryMode:
                 currentTargetData.ShowBorder(false);
@@ -1168,27 +1167,27 @@ public class GameManager : MonoBehaviour
                 {
                     // Leg 0 starts from where the target entered the circle. Each later leg runs
                     // from the previous socket to the current one.
-                    if(pointToChange == 0)
+                    if(curPointCircle == 0)
                     {
                         currentTarget.position = Vector3.Lerp(targetStartToCircle, circleSockets[0].position, lerpCoef);
                     }else
                     {
-                        currentTarget.position = Vector3.Lerp(circleSockets[(pointToChange - 1)].position, circleSockets[(pointToChange)].position, lerpCoef);
+                        currentTarget.position = Vector3.Lerp(circleSockets[(curPointCircle - 1)].position, circleSockets[(curPointCircle)].position, lerpCoef);
                     }
                     lerpCoef += Time.deltaTime * curTargetSpeed;
                 }
                 else
                 {
-                    if (pointToChange == 0)
+                    if (curPointCircle == 0)
                     {
                         currentTarget.position = Vector3.Lerp(targetStartToCircle, circleSockets[0].position, 1);
                     }
-                    pointToChange++;
-                    if (pointToChange >= circleSockets.Length)
+                    curPointCircle++;
+                    if (curPointCircle >= circleSockets.Length)
                     {
                         // After the last socket it loops to leg 0, starting from the current
                         // position, which is the last socket.
-                        pointToChange = 0;
+                        curPointCircle = 0;
                         targetStartToCircle = currentTarget.position;
                     }
                     lerpCoef = 0.0f;

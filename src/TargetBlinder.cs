@@ -45,6 +45,7 @@ public class TargetBlinder : MonoBehaviour
             // Restores full alpha and keeps each renderer's RGB.
             rend1.color = new Color(rend1.color.r, rend1.color.g, rend1.color.b, 1.0f);
             rend2.color = new Color(rend2.color.r, rend2.color.g, rend2.color.b, 1.0f);
+            StartCoroutine(StartBlink());
         }
     }
 

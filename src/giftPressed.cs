@@ -27,8 +27,8 @@ public class giftPressed : MonoBehaviour
         if (showTime)
         {
             DateTime now = DateTime.Now;
-            // At 13:45 this shows 11 and 15; on the hour the minutes show 60.
-            timeToGift.GetComponent<TimeToGift>().SetNumber(24 - now.Hour, 60 - now.Minute);
+            // At 13:45 this shows 10 and 14, the whole hours and minutes left until midnight.
+            timeToGift.GetComponent<TimeToGift>().SetNumber(23 - now.Hour, 59 - now.Minute);
         }
     }
 
