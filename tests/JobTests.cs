@@ -53,9 +53,10 @@ public class JobTests : Play
         Assert.True(Gm.gameMode);
         Assert.False(Gm.losePanel.activeSelf);
         Assert.Equal(0, Gm.curScore);
-        Assert.True(GameObject.Find("TapHint").activeSelf);
         Do("down 540 300");
         Assert.Null(GameObject.Find("TapHint"));
+        Do("up", "call ModeMenu ReloadPressed");
+        Assert.NotNull(GameObject.Find("TapHint"));
     }
 
     [Fact]
@@ -312,7 +313,7 @@ public class JobTests : Play
         var keys = Find<TextContainer>("Keys");
         Assert.Equal(new[] { "", "5", "0", "0" }, new[] { keys.char1.text, keys.char2.text, keys.char3.text, keys.char4.text });
         Do("down 540 1400");
-        for (int x = 440; x >= -660; x -= 100)
+        for (int x = 490; x >= -610; x -= 100)
         {
             Do($"move {x} 1400");
         }

@@ -15,6 +15,7 @@ public abstract class Play : IDisposable
         Environment.SetEnvironmentVariable("PLAYERPREFS_PATH", Path.Combine(Path.GetTempPath(), "archery-test-prefs.txt"));
         PlayerPrefs.DeleteAll();
         Time.timeScale = 1f;
+        Engine.PointerUp();
         Engine.errors.Clear();
         Console.SetOut(log);
     }
