@@ -69,7 +69,7 @@ public static class Scenes
         return t;
     }
 
-    static Transform[] Buttons(Transform parent, params string[] names) =>
+    static Transform[] UIButtons(Transform parent, params string[] names) =>
         names.Select(n => Make(n, parent, 0f, 0f, typeof(RectTransform), typeof(Image)).transform).ToArray();
 
     static Transform[] Row(Transform parent, Transform[] buttons, string suffix, float x) =>
@@ -180,13 +180,13 @@ public static class Scenes
         gm.curScoreModel = ScoreModel("CurScoreModel", lose, 1f, true);
         gm.bestScoreModel = ScoreModel("BestScoreModel", lose, -1f, true);
         gm.endGameAnimator = Add<EndGameAnimator>("EndGameAnimator", canvas);
-        Slide(gm.endGameAnimator, lose, Buttons(lose, "ReloadButton", "MenuButton", "ShopButton"), Buttons(lose, "TopButton", "LikeButton", "MainMenuButton"));
+        Slide(gm.endGameAnimator, lose, UIButtons(lose, "ReloadButton", "MenuButton", "ShopButton"), UIButtons(lose, "TopButton", "LikeButton", "MainMenuButton"));
 
         var ui = Add<UIMenu>("ModeMenu", canvas);
         ui.manager = gm;
         Transform menu = (gm.menuPanel = Make("MenuPanel", canvas, 0f, 0f, typeof(RectTransform))).transform;
         string[] modes = { "Practice", "Time", "Wind", "Memory" };
-        Transform[] frames = Buttons(menu, modes);
+        Transform[] frames = UIButtons(menu, modes);
         (ui.practice, ui.time, ui.wind, ui.memory) = (frames[0].gameObject, frames[1].gameObject, frames[2].gameObject, frames[3].gameObject);
         ui.normalModeSprite = modes.Select(m => S(m.ToLower())).ToArray();
         ui.currentModeSprite = modes.Select(m => S(m.ToLower() + "_current")).ToArray();
@@ -195,7 +195,7 @@ public static class Scenes
         gm.scoreWind = ScoreModel("ScoreWind", menu, 1f, false);
         gm.scoreMemory = ScoreModel("ScoreMemory", menu, 0f, false);
         gm.menuAnimator = Add<MenuAnimator>("MenuAnimator", canvas);
-        Slide(gm.menuAnimator, menu, new[] { frames[0], frames[1], Buttons(menu, "ShareButton")[0] }, new[] { frames[2], frames[3], Buttons(menu, "BackButton")[0] });
+        Slide(gm.menuAnimator, menu, new[] { frames[0], frames[1], UIButtons(menu, "ShareButton")[0] }, new[] { frames[2], frames[3], UIButtons(menu, "BackButton")[0] });
 
         Transform cont = (gm.continuePanel = Make("ContinuePanel", canvas, 0f, 0f, typeof(RectTransform))).transform;
         gm.number1 = UI<Image>("Number1", cont, 0f, 0f).gameObject;
