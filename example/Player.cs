@@ -99,8 +99,7 @@ public static class Player
         }
         catch (TargetInvocationException e)
         {
-            Engine.errors.Add(e.InnerException);
-            System.Console.WriteLine(e.InnerException);
+            Engine.Report(e.InnerException);
         }
     }
 

@@ -115,9 +115,15 @@ namespace UnityEngine
             }
             catch (TargetInvocationException e)
             {
-                errors.Add(e.InnerException);
-                Console.WriteLine(e.InnerException);
+                Report(e.InnerException);
             }
+        }
+
+        /// <summary>Prints a script's exception and keeps it in errors; the frame goes on.</summary>
+        public static void Report(Exception e)
+        {
+            errors.Add(e);
+            Console.WriteLine(e);
         }
 
         internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
@@ -137,8 +143,7 @@ namespace UnityEngine
             }
             catch (Exception e)
             {
-                errors.Add(e);
-                Console.WriteLine(e);
+                Report(e);
                 more = false;
             }
             if (!more)
