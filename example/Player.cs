@@ -133,7 +133,8 @@ public static class Player
                 Vector3 t = gm.currentTarget.position;
                 return $"Level: mode {gm.curMode}, {(gm.gameMode ? "playing" : "not playing")}, score {gm.curScore}, moving {gm.curMoving}, "
                     + $"keys {PlayerPrefs.GetInt("CurKeys", 0)}, time {gm.leftTime:F1}, wind {gm.windDirection.x:F2}, panels [{panels}], "
-                    + $"target ({t.x:F2}, {t.y:F2}), arrows in flight {gm.activeArrows.Count(a => a != null && !a.GetIsTargeted())}\n"
+                    + $"target ({t.x:F2}, {t.y:F2}), arrows in flight {gm.activeArrows.Count(a => a != null && !a.GetIsTargeted())}, "
+                    + $"skins {Object.FindObjectOfType<Control>().curArrow?.rend.sprite?.name}/{gm.currentTarget.GetComponent<TargetBlinder>().rend2.sprite?.name}\n"
                     + $"bests: practice {PlayerPrefs.GetInt("practiceBest", 0)}, time {PlayerPrefs.GetInt("challengeBest", 0)}, "
                     + $"wind {PlayerPrefs.GetInt("windBest", 0)}, memory {PlayerPrefs.GetInt("memoryBest", 0)}";
             case "Shop":
