@@ -44,14 +44,20 @@ public static class Scenes
     static T UI<T>(string name, Transform parent, float x = 0f, float y = 0f) where T : Component =>
         Make(name, parent, x, y, typeof(RectTransform), typeof(T)).GetComponent<T>();
 
-    static T[] Slots<T>(Transform parent) where T : Component =>
-        Enumerable.Range(1, 4).Select(i => Add<T>("char" + i, parent, parent.position.x + i, parent.position.y)).ToArray();
+    // The four digit slots of a display, its fields char1 to char4, left to right.
+    static void Slots<T>(Component display) where T : Component
+    {
+        Transform parent = display.transform;
+        for (int i = 1; i <= 4; i++)
+        {
+            display.GetType().GetField("char" + i).SetValue(display, Add<T>("char" + i, parent, parent.position.x + i, parent.position.y));
+        }
+    }
 
     static ScoreInfoConverter ScoreModel(string name, Transform parent, float y, bool inEnd)
     {
         var m = UI<ScoreInfoConverter>(name, parent, 0f, y);
-        Image[] c = Slots<Image>(m.transform);
-        (m.char1, m.char2, m.char3, m.char4) = (c[0], c[1], c[2], c[3]);
+        Slots<Image>(m);
         m.chars = Digits("", 10);
         m.inEnd = m.inCenter = inEnd;
         m.centerSocket = Make(name + "Socket", parent, 0f, y).transform;
@@ -61,8 +67,7 @@ public static class Scenes
     static TimeToGift Clock(string name, Transform parent)
     {
         var t = UI<TimeToGift>(name, parent);
-        Image[] c = Slots<Image>(t.transform);
-        (t.char1, t.char2, t.char3, t.char4) = (c[0], c[1], c[2], c[3]);
+        Slots<Image>(t);
         t.chars = Digits("", 12);
         t.min = Make("min", t.transform, 0f, 0f);
         t.border = Make("border", t.transform, 0f, 0f);
@@ -94,8 +99,7 @@ public static class Scenes
         blinder.rend1 = Add<SpriteRenderer>("Back", target.transform, 0f, y);
         blinder.rend2 = Add<SpriteRenderer>("Front", target.transform, 0f, y);
         var info = target.GetComponent<TargetInfoConverter>();
-        SpriteRenderer[] c = Slots<SpriteRenderer>(target.transform);
-        (info.char1, info.char2, info.char3, info.char4) = (c[0], c[1], c[2], c[3]);
+        Slots<SpriteRenderer>(info);
         info.chars = Digits("", 12);
         info.min = Make("min", target.transform, 0f, y);
         info.border = Make("border", target.transform, 0f, y);
@@ -160,14 +164,12 @@ public static class Scenes
 
         Transform inGame = (gm.inGamePanel = Make("InGamePanel", canvas, 0f, 0f, typeof(RectTransform))).transform;
         gm.curScoreContainer = Add<ScoreInfoConverterSprite>("Score", inGame, 0f, 4.5f);
-        SpriteRenderer[] score = Slots<SpriteRenderer>(gm.curScoreContainer.transform);
-        (gm.curScoreContainer.char1, gm.curScoreContainer.char2, gm.curScoreContainer.char3, gm.curScoreContainer.char4) = (score[0], score[1], score[2], score[3]);
+        Slots<SpriteRenderer>(gm.curScoreContainer);
         gm.curScoreContainer.chars = Digits("", 10);
         gm.windText = UI<Text>("WindText", inGame);
         gm.timerText = UI<Text>("TimerText", inGame);
         gm.tim = UI<TimerConverter>("TimerDigits", inGame);
-        Image[] timer = Slots<Image>(gm.tim.transform);
-        (gm.tim.char1, gm.tim.char2, gm.tim.char3, gm.tim.char4) = (timer[0], timer[1], timer[2], timer[3]);
+        Slots<Image>(gm.tim);
         gm.tim.chars = Digits("", 10);
         gm.tim.centerSocket = Make("TimerSocket", inGame, 0f, 0f).transform;
 
@@ -235,8 +237,7 @@ public static class Scenes
     static void Shop()
     {
         var keys = Add<TextContainer>("Keys", null, 540f, 1800f);
-        Text[] c = Slots<Text>(keys.transform);
-        (keys.char1, keys.char2, keys.char3, keys.char4) = (c[0], c[1], c[2], c[3]);
+        Slots<Text>(keys);
         // The default skins come free; the target list starts past T1 so that opening the shop
         // does not select it.
         ShopList("ArrowList", true, 1400f, Skins(), "curArrow", "A2", 50, keys);
