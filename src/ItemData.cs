@@ -23,8 +23,9 @@ public class ItemData : MonoBehaviour
     public void OnShow()
     {
         shown = true;
-        priceInfo.SetActive(!IsOwned());
-        if (IsOwned())
+        bool _owned = IsOwned();
+        priceInfo.SetActive(!_owned);
+        if (_owned)
         {
             PlayerPrefs.SetString(prefKey, key);
         }

@@ -102,8 +102,13 @@ namespace UnityEngine
         }
 
         static List<MonoBehaviour> Behaviours() =>
-            objects.Where(g => !g.destroyed && g.activeInHierarchy).SelectMany(g => g.components)
-                .OfType<MonoBehaviour>().Where(b => b.enabled).ToList();
+            Object.FindObjectsOfType<MonoBehaviour>().Where(b => b.enabled).ToList();
+
+        // A message to every script on the object, as Unity's SendMessage does.
+        static void Send(GameObject g, string method, params object[] args)
+        {
+            foreach (MonoBehaviour b in g.components.OfType<MonoBehaviour>().ToList()) Call(b, method, args);
+        }
 
         static void Call(Component target, string method, params object[] args)
         {
@@ -161,7 +166,7 @@ namespace UnityEngine
         {
             if (g.destroyed) return;
             foreach (Transform child in g.transform.children.ToList()) DestroyNow(child.gameObject);
-            foreach (MonoBehaviour b in g.components.OfType<MonoBehaviour>()) Call(b, "OnDestroy");
+            Send(g, "OnDestroy");
             g.destroyed = true;
             foreach (Component c in g.components) c.destroyed = true;
             g.transform.SetParentLocal(null);
@@ -169,8 +174,7 @@ namespace UnityEngine
         }
 
         static List<BoxCollider2D> Colliders() =>
-            objects.Where(g => !g.destroyed && g.activeInHierarchy).SelectMany(g => g.components)
-                .OfType<BoxCollider2D>().Where(c => c.enabled).ToList();
+            Object.FindObjectsOfType<BoxCollider2D>().Where(c => c.enabled).ToList();
 
         // OnTriggerEnter2D once, on both objects, when two colliders begin to overlap.
         static void Triggers()
@@ -186,8 +190,8 @@ namespace UnityEngine
             }
             foreach (var pair in now.Where(p => !overlaps.Contains(p)).ToList())
             {
-                foreach (MonoBehaviour b in pair.Item1.gameObject.components.OfType<MonoBehaviour>().ToList()) Call(b, "OnTriggerEnter2D", pair.Item2);
-                foreach (MonoBehaviour b in pair.Item2.gameObject.components.OfType<MonoBehaviour>().ToList()) Call(b, "OnTriggerEnter2D", pair.Item1);
+                Send(pair.Item1.gameObject, "OnTriggerEnter2D", pair.Item2);
+                Send(pair.Item2.gameObject, "OnTriggerEnter2D", pair.Item1);
             }
             overlaps.Clear();
             overlaps.UnionWith(now);
@@ -207,7 +211,7 @@ namespace UnityEngine
             {
                 if (under != null && under == pressed)
                 {
-                    foreach (MonoBehaviour b in under.gameObject.components.OfType<MonoBehaviour>().ToList()) Call(b, "OnMouseUpAsButton");
+                    Send(under.gameObject, "OnMouseUpAsButton");
                 }
                 pressed = null;
             }
