@@ -261,8 +261,8 @@ public class GameManager : MonoBehaviour
         EndGame();
     }
     /// <summary>
-    /// Countdown of 3, 2, 1. Each later step is shown only while no answer has come. Either way it
-    /// closes the panel and resumes play, and it calls EndGame only if the player never answered.
+    /// Countdown of 3, 2, 1. Each later step is shown only while no answer has come. Only if the
+    /// player never answered does it close the panel and end the round.
     /// </summary>
     IEnumerator WaitToContinue()
     {
@@ -278,11 +278,11 @@ public class GameManager : MonoBehaviour
             timer.GetComponent<TimeToGift>().SetNumber(1, 0);
             yield return new WaitForSeconds(1);
         }
-        timer.SetActive(false);
-        continuePanel.SetActive(false);
-        SwitchGameState(true);
         if (endGame)
         {
+            timer.SetActive(false);
+            continuePanel.SetActive(false);
+            SwitchGameState(true);
             EndGame();
         }
     }

@@ -393,7 +393,7 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(string name)
         {
             if (Engine.HasScene(name)) Engine.RequestLoad(name);
-            else Console.WriteLine($"Scene '{name}' couldn't be loaded because it has not been added to the build settings or the AssetBundle has not been loaded.");
+            else Console.WriteLine($"No scene named {name}");
         }
     }
 }

@@ -165,10 +165,10 @@ namespace UnityEngine
         public static float Atan2(float y, float x) => MathF.Atan2(y, x);
     }
 
-    /// <summary>One seeded generator, so that runs repeat.</summary>
+    /// <summary>One unseeded generator, so that each start differs, as in the engine.</summary>
     public static class Random
     {
-        static readonly System.Random generator = new System.Random(1);
+        static readonly System.Random generator = new System.Random();
         public static float Range(float min, float max) => min + (float)generator.NextDouble() * (max - min);
     }
 }

@@ -157,11 +157,11 @@ public class JobTests : Play
 
         Gm.OnMissed();
         Assert.Equal(new[] { "white1", "white0" }, new[] { Find<Image>("Number1").sprite.name, Find<Image>("Number2").sprite.name });
-        Do("call Canvas Skip");
+        Do("call Canvas Skip", "wait 3");
         Assert.False(Gm.gameMode);
         Assert.True(Gm.losePanel.activeSelf);
 
-        Do("wait 1.1", "call ModeMenu ReloadPressed");
+        Do("call ModeMenu ReloadPressed");
         Gm.OnMissed();
         Assert.Equal(0f, Find<Image>("Number1").color.a);
         Assert.Equal("white5", Find<Image>("Number2").sprite.name);
