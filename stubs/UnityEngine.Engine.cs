@@ -202,7 +202,7 @@ namespace UnityEngine
         {
             if (!Input.down && !Input.up || Camera.main == null) return;
             Vector2 point = Camera.main.ScreenToWorldPoint(pointer);
-            BoxCollider2D under = Colliders().FirstOrDefault(c => c.Contains(point));
+            BoxCollider2D under = ColliderAt(point);
             if (Input.down)
             {
                 pressed = under;
