@@ -27,6 +27,7 @@ public class BorderDestroyer : MonoBehaviour
             {
                 man.OnMissed();
             }
+            Destroy(col.GetComponent<ArrowData>().shadow.gameObject);
             Destroy(col.gameObject);
         }
     }

@@ -100,6 +100,11 @@ public class GameManager : MonoBehaviour
 
     public Vector3 windDirection = Vector3.right * 15.0f;
 
+    /// <summary>
+    /// Counts the starts of wind mode. A wind change that an earlier start scheduled is dropped.
+    /// </summary>
+    int windRound = 0;
+
     public ParticleSystem leftWind;
 
     public ParticleSystem rightWind;
@@ -638,6 +643,7 @@ public class GameManager : MonoBehaviour
                 Continue();
                 break;
             case GameMode.timeMode:
+                deathCount++;
                 break;
             // Memory mode never offers a continue.
             case GameMode.memoryMode:
@@ -831,19 +837,21 @@ public class GameManager : MonoBehaviour
                 currentTargetData.ShowBorder(true);
                 leftWind.gameObject.SetActive(true);
                 rightWind.gameObject.SetActive(true);
+                windRound++;
                 RandomWind();
                 break;
         }
     }
 
     /// <summary>
-    /// Picks a new wind after the delay, but only if the game is still in wind mode. This is how
-    /// the wind keeps changing.
+    /// Picks a new wind after the delay, but only if the game is still in the same start of wind
+    /// mode. This is how the wind keeps changing.
     /// </summary>
     IEnumerator WaitForWindRandom(float _time)
     {
+        int _round = windRound;
         yield return new WaitForSeconds(_time);
-        if (curMode == GameMode.windMode)
+        if (curMode == GameMode.windMode && _round == windRound)
         {
             RandomWind();
         }
@@ -1000,22 +1008,22 @@ public class GameManager : MonoBehaviour
 
     /// <summary>
     /// Memory mode respawn. The wait matches the old target's Destroy delay, so the old target may
-    /// already be gone, which the null check covers.
+    /// already be gone; the size is set on the new one.
     /// </summary>
     public IEnumerator GenerateTarget()
     {
         yield return new WaitForSeconds(waitDeadTime);
         GameObject _target =Instantiate(targetPrefab, Vector3.zero, Quaternion.identity) as GameObject;
         _target.GetComponent<TargetBlinder>().SetSprites(spriteManager.GetSprite(PlayerPrefs.GetString("curTarget", "T1")), spriteManager.GetSubSprite(PlayerPrefs.GetString("curTarget", "T1")));
-        if (currentTarget != null)
+        if (_target != null)
         {
             if (PlayerPrefs.GetString("curTarget", "T1") == "T11")
             {
-                currentTarget.transform.localScale = new Vector3(0.3047f, 0.3047f, 0.5f);
+                _target.transform.localScale = new Vector3(0.3047f, 0.3047f, 0.5f);
             }
             else
             {
-                currentTarget.transform.localScale = new Vector3(0.5047f, 0.5047f, 0.5f);
+                _target.transform.localScale = new Vector3(0.5047f, 0.5047f, 0.5f);
             }
         }
         // Runs before currentTarget is replaced, so once the delay passes it hides the new target.

@@ -155,9 +155,9 @@ public class ShopListSelector : MonoBehaviour
             float _speed = 1.0f / sizeSpeed;
 
             // If the selection moves on, the loop stops and leaves the scale to DesizeItem.
-            while (curScale.x > 1.0f && _index == curSelected)
+            while (curScale.x < sizeValue && _index == curSelected)
             {
-                curScale -= Vector3.one * _speed * sizeValue * Time.deltaTime;
+                curScale += Vector3.one * _speed * sizeValue * Time.deltaTime;
 
                 items[_index].transform.localScale = curScale;
 

@@ -74,15 +74,15 @@ public class TargetInfoConverter : MonoBehaviour {
                 char1.sprite = chars[_value];
                 break;
             case 2:
-                char1.color = Color.white;
+                char2.color = Color.white;
                 char2.sprite = chars[_value];
                 break;
             case 3:
-                char1.color = Color.white;
+                char3.color = Color.white;
                 char3.sprite = chars[_value];
                 break;
             case 4:
-                char1.color = Color.white;
+                char4.color = Color.white;
                 char4.sprite = chars[_value];
                 break;
         }

@@ -66,11 +66,11 @@ public class TimeToGift : MonoBehaviour
         {
             case 1: char1.color = Color.white; char1.sprite = chars[_value];
                 break;
-            case 2: char1.color = Color.white; char2.sprite = chars[_value];
+            case 2: char2.color = Color.white; char2.sprite = chars[_value];
                 break;
-            case 3: char1.color = Color.white; char3.sprite = chars[_value];
+            case 3: char3.color = Color.white; char3.sprite = chars[_value];
                 break;
-            case 4: char1.color = Color.white; char4.sprite = chars[_value];
+            case 4: char4.color = Color.white; char4.sprite = chars[_value];
                 break;
         }
     }

@@ -299,6 +299,13 @@ public class JobTests : Play
             Assert.Equal(miss < 6 ? 1 : 2, Log.Split("Ad: interstitial").Length - 1);
             Do("call ModeMenu ReloadPressed");
         }
+        // Misses in time mode count too: the 11th miss brings the third ad, and no other does.
+        Do("call ModeMenu StartLevelPressed 1");
+        for (int miss = 7; miss <= 12; miss++)
+        {
+            Gm.OnMissed();
+            Assert.Equal(miss < 11 ? 2 : 3, Log.Split("Ad: interstitial").Length - 1);
+        }
     }
 
     [Fact]
