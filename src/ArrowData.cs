@@ -145,6 +145,15 @@ public class ArrowData : MonoBehaviour
         keysToContinue = 2;
     }
 
+    // The shadow has its own parent, so it goes with the arrow however the arrow is destroyed.
+    void OnDestroy()
+    {
+        if (shadow != null)
+        {
+            Destroy(shadow.gameObject);
+        }
+    }
+
     private Vector3 shadowScale = Vector3.one;
 
     void Update()

@@ -27,7 +27,6 @@ public class BorderDestroyer : MonoBehaviour
             {
                 man.OnMissed();
             }
-            Destroy(col.GetComponent<ArrowData>().shadow.gameObject);
             Destroy(col.gameObject);
         }
     }
