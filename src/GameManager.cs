@@ -1015,16 +1015,13 @@ public class GameManager : MonoBehaviour
         yield return new WaitForSeconds(waitDeadTime);
         GameObject _target =Instantiate(targetPrefab, Vector3.zero, Quaternion.identity) as GameObject;
         _target.GetComponent<TargetBlinder>().SetSprites(spriteManager.GetSprite(PlayerPrefs.GetString("curTarget", "T1")), spriteManager.GetSubSprite(PlayerPrefs.GetString("curTarget", "T1")));
-        if (_target != null)
+        if (PlayerPrefs.GetString("curTarget", "T1") == "T11")
         {
-            if (PlayerPrefs.GetString("curTarget", "T1") == "T11")
-            {
-                _target.transform.localScale = new Vector3(0.3047f, 0.3047f, 0.5f);
-            }
-            else
-            {
-                _target.transform.localScale = new Vector3(0.5047f, 0.5047f, 0.5f);
-            }
+            _target.transform.localScale = new Vector3(0.3047f, 0.3047f, 0.5f);
+        }
+        else
+        {
+            _target.transform.localScale = new Vector3(0.5047f, 0.5047f, 0.5f);
         }
         // Runs before currentTarget is replaced, so once the delay passes it hides the new target.
         StartCoroutine(HideTarget());
