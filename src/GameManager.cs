@@ -732,8 +732,9 @@ public class GameManager : MonoBehaviour
     }
     public void ShowMenu()
     {
-        // Each call shrinks this object by 0.1 on every axis. The scale is never restored here.
-        gameObject.transform.localScale = new Vector3(gameObject.transform.localScale.x - 0.1f, gameObject.transform.localScale.y - 0.1f, gameObject.transform.localScale.z - 0.1f);
+        // Each call sets this object to 0.9 on every axis, so repeated calls do not shrink it
+        // further. The scale is never restored here.
+        gameObject.transform.localScale = new Vector3(0.9f, 0.9f, 0.9f);
         menuPanel.SetActive(true);
         menuAnimator.StartAnimate();
         losePanel.SetActive(false);

@@ -9,8 +9,8 @@ public class RequestBanner : MonoBehaviour
     // Start is called before the first frame update
     void Start()
     {
-        // Both ads are requested once at start; OnDestroy calls Destroy on both fields, so it
-        // relies on these two calls having set them.
+        // Both ads are requested at start, and ShowVideo requests the next interstitial; OnDestroy
+        // calls Destroy on both fields, so it relies on these two calls having set them.
         RequestBan();
         RequestInter();
     }
@@ -56,6 +56,8 @@ public class RequestBanner : MonoBehaviour
         if (this.interstitial.IsLoaded())
         {
             this.interstitial.Show();
+            // An interstitial is shown only once, so the next one is loaded now.
+            RequestInter();
         }
     }
 }

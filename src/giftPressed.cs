@@ -20,9 +20,9 @@ public class giftPressed : MonoBehaviour
         {
             gameObject.transform.Translate(0, 1 * Time.deltaTime * 40, 0);
             Image rend = GetComponent<Image>();
-            // Alpha drops by 0.008 per frame rather than per second, so it reaches zero after
-            // about 125 frames.
-            rend.color = rend.color - new Color(0, 0, 0, 0.008f);
+            // Alpha drops by 0.48 per second, as the movement is per second, so it reaches zero
+            // after about 2 seconds at any frame rate.
+            rend.color = rend.color - new Color(0, 0, 0, 0.48f * Time.deltaTime);
         }
         if (showTime)
         {

@@ -1,5 +1,6 @@
 // Plain stand-in, written for this project, of the Google Mobile Ads API. No ad is fetched or
-// shown: LoadAd marks the ad loaded, Show prints which ad unit would show, Destroy ends it.
+// shown: LoadAd marks the ad loaded, Show prints which ad unit would show (an interstitial is then
+// used up, as it shows only once), Destroy ends it.
 using System;
 
 namespace GoogleMobileAds.Api
@@ -39,7 +40,11 @@ namespace GoogleMobileAds.Api
         public InterstitialAd(string unit) => this.unit = unit;
         public void LoadAd(AdRequest request) => loaded = true;
         public bool IsLoaded() => loaded;
-        public void Show() => Console.WriteLine("Ad: interstitial " + unit);
+        public void Show()
+        {
+            Console.WriteLine("Ad: interstitial " + unit);
+            loaded = false;
+        }
         public void Destroy() => loaded = false;
     }
 }
