@@ -416,6 +416,6 @@ public class ArrowData : MonoBehaviour
 
     public void AddKey(Vector3 _pos)
     {
-        GameObject _key = Instantiate(keyPrefab, _pos, Quaternion.identity) as GameObject;
+        Instantiate(keyPrefab, _pos, Quaternion.identity);
     }
 }

@@ -289,7 +289,7 @@ public class Control : MonoBehaviour
         {
             yield return new WaitForSeconds(0.4f);
         }
-        GameObject _newGO = Instantiate(arrowPrefab, transform.position, transform.rotation) as GameObject;
+        GameObject _newGO = Instantiate(arrowPrefab, transform.position, transform.rotation);
         _newGO.transform.position = arrowSocket.position;
         // The new arrow is shifted sideways by up to angleXScale so that shots do not line up
         // exactly.

@@ -1014,7 +1014,7 @@ public class GameManager : MonoBehaviour
     public IEnumerator GenerateTarget()
     {
         yield return new WaitForSeconds(waitDeadTime);
-        GameObject _target =Instantiate(targetPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+        GameObject _target =Instantiate(targetPrefab, Vector3.zero, Quaternion.identity);
         _target.GetComponent<TargetBlinder>().SetSprites(spriteManager.GetSprite(PlayerPrefs.GetString("curTarget", "T1")), spriteManager.GetSubSprite(PlayerPrefs.GetString("curTarget", "T1")));
         if (PlayerPrefs.GetString("curTarget", "T1") == "T11")
         {
