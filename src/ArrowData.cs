@@ -294,7 +294,7 @@ public class ArrowData : MonoBehaviour
     {
         // The speed is the curve value at lifePassed, so it is the curve, not drag, that slows the
         // arrow.
-        transform.Translate((velo + wind) * (curve.Evaluate(lifePassed)) * launchPower * Time.deltaTime, Space.Self);
+        transform.Translate((velo + wind) * curve.Evaluate(lifePassed) * launchPower * Time.deltaTime, Space.Self);
 
     }
 

@@ -1028,7 +1028,7 @@ public class GameManager : MonoBehaviour
         StartCoroutine(HideTarget());
         currentTarget = _target.transform;
         currentTargetData = currentTarget.GetComponent<TargetInfoConverter>();
-        if ((curMode != GameMode.timeMode && curMode != GameMode.windMode))
+        if (curMode != GameMode.timeMode && curMode != GameMode.windMode)
         {
             currentTargetData.ShowBorder(false);
         }
@@ -1178,7 +1178,7 @@ public class GameManager : MonoBehaviour
                         currentTarget.position = Vector3.Lerp(targetStartToCircle, circleSockets[0].position, lerpCoef);
                     }else
                     {
-                        currentTarget.position = Vector3.Lerp(circleSockets[(curPointCircle - 1)].position, circleSockets[(curPointCircle)].position, lerpCoef);
+                        currentTarget.position = Vector3.Lerp(circleSockets[curPointCircle - 1].position, circleSockets[curPointCircle].position, lerpCoef);
                     }
                     lerpCoef += Time.deltaTime * curTargetSpeed;
                 }

@@ -44,19 +44,19 @@ public class TargetInfoConverter : MonoBehaviour {
         {
             char1.gameObject.SetActive(true);
             char2.gameObject.SetActive(true);
-            SetCharacter((_num1) / 10, 1);
-            SetCharacter((_num1) % 10, 2);
+            SetCharacter(_num1 / 10, 1);
+            SetCharacter(_num1 % 10, 2);
         }
 
         if (_num2 < 10)
         {
             SetCharacter(0, 3);
-            SetCharacter((_num2), 4);
+            SetCharacter(_num2, 4);
         }
         else
         {
-            SetCharacter((_num2) / 10, 3);
-            SetCharacter((_num2) % 10, 4);
+            SetCharacter(_num2 / 10, 3);
+            SetCharacter(_num2 % 10, 4);
         }
     }
 
