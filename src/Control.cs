@@ -28,7 +28,7 @@ public class Control : MonoBehaviour
     public ArrowData curArrow;
     public GameObject arrowPrefab;
 
-    private bool lastGameMode;
+    private bool lastGameState;
 
     public SpriteManager spriteManager;
 
@@ -228,15 +228,15 @@ public class Control : MonoBehaviour
                     }
                 }
             }
-            lastGameMode = true;
+            lastGameState = true;
         }
         else
         {
-            if(lastGameMode)
+            if(lastGameState)
             {
                 StartCoroutine(HideLiner());
             }
-            lastGameMode = false;
+            lastGameState = false;
         }
     }
 

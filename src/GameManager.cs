@@ -1041,17 +1041,13 @@ public class GameManager : MonoBehaviour
         currentTarget.GetComponent<TargetBlinder>().HideAll();
     }
 
-    /// <summary>
-    /// Here _x holds the vertical coordinate in [minY, maxY] and _y holds the horizontal one in
-    /// [-maxOffset, maxOffset].
-    /// </summary>
     public void RandomTargetPosition()
     {
-        float _x = UnityEngine.Random.Range(minY, maxY);
+        float _y = UnityEngine.Random.Range(minY, maxY);
 
-        float _y = UnityEngine.Random.Range(-maxOffset, maxOffset);
+        float _x = UnityEngine.Random.Range(-maxOffset, maxOffset);
 
-        currentTarget.position = new Vector3(_y, _x, 0);
+        currentTarget.position = new Vector3(_x, _y, 0);
     }
 
     void MoveTickTarget()

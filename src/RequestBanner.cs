@@ -30,10 +30,10 @@ public class RequestBanner : MonoBehaviour
 
     void RequestBan()
     {
-        string appId = "ca-app-pub-0000000000000000/BANNER_AD_UNIT_ID";
+        string adUnitId = "ca-app-pub-0000000000000000/BANNER_AD_UNIT_ID";
 
 
-        this.bannerView = new BannerView(appId, AdSize.Banner, AdPosition.Bottom);
+        this.bannerView = new BannerView(adUnitId, AdSize.Banner, AdPosition.Bottom);
         AdRequest request = new AdRequest.Builder().Build();
         this.bannerView.LoadAd(request);
         this.bannerView.Show();
@@ -42,9 +42,9 @@ public class RequestBanner : MonoBehaviour
 
     void RequestInter()
     {
-        string idvide = "ca-app-pub-0000000000000000/INTERSTITIAL_AD_UNIT_ID";
+        string adUnitId = "ca-app-pub-0000000000000000/INTERSTITIAL_AD_UNIT_ID";
 
-        this.interstitial = new InterstitialAd(idvide);
+        this.interstitial = new InterstitialAd(adUnitId);
         AdRequest request = new AdRequest.Builder().Build();
         this.interstitial.LoadAd(request);
     }

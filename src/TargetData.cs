@@ -36,12 +36,12 @@ public class TargetData : MonoBehaviour
     {
         if(col.tag == "Arrow")
         {
-            ArrowData add = col.gameObject.GetComponent<ArrowData>();
-            if (add != null)
+            ArrowData _arrow = col.gameObject.GetComponent<ArrowData>();
+            if (_arrow != null)
             {
                 // GetIsTargeted stops one arrow from scoring twice, and Targeted runs after
                 // scoring and the key.
-                if (add.GetIsTargeted() == false)
+                if (_arrow.GetIsTargeted() == false)
                 {
                     // Reparenting makes the arrow stay stuck and move with the target.
                     col.transform.parent = transform;
@@ -50,9 +50,9 @@ public class TargetData : MonoBehaviour
                     // Only pieces worth exactly 3 spawn a key, at this position with z = -2.
                     if (curScore == 3)
                     {
-                        add.AddKey(new Vector3(transform.position.x, transform.position.y, -2.0f));
+                        _arrow.AddKey(new Vector3(transform.position.x, transform.position.y, -2.0f));
                     }
-                    add.Targeted();
+                    _arrow.Targeted();
                 }
             }
         }
