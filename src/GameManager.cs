@@ -868,14 +868,7 @@ public class GameManager : MonoBehaviour
         float _toChange=0;
         float _toChangeLeft=0;
         float _windChangeSpeed=2;
-        if (_newValue > _curValue)
-        {
-            _toChange = _newValue - _curValue;
-        }
-        else
-        {
-            _toChange = _newValue - _curValue;
-        }
+        _toChange = _newValue - _curValue;
         _toChangeLeft = _toChange;
         while (_toChangeLeft != 0)
         {

@@ -63,8 +63,7 @@ public class TargetBlinder : MonoBehaviour
 
         // Example: speedMax 0.3 gives 1/0.3 ≈ 3.33 alpha per second, so each fade between 1 and
         // 0.5 takes about 0.15 s.
-        float speed = speedMax;
-        speed = 1.0f / speed;
+        float speed = 1.0f / speedMax;
 
         while (!done)
         {
