@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>The rules that the jobs rest on, each group through the scripts as the Level and Shop
+/// <summary>The rules that the features rest on, each group through the scripts as the Level and Shop
 /// scenes join them.</summary>
 public class RuleTests : Play
 {

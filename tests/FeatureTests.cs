@@ -4,8 +4,9 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>One short test a job of the plan, played from the start command's Level scene.</summary>
-public class JobTests : Play
+/// <summary>One short test for each thing the game does, played from the start command's Level
+/// scene.</summary>
+public class FeatureTests : Play
 {
     [Fact]
     public void Start_ShowsEndPanelRestoresModeSkinAndGiftAndSignsIn()
